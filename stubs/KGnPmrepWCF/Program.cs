@@ -3,11 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.Threading;
+using System.Xml;
 using KGnPmrepBD.ServiceReference;
 using Mono.Data.Sqlite;
 
@@ -189,11 +191,32 @@ namespace KGnPmrepWCF
         {
             string address = "net.tcp://localhost:" + (args.Length > 0 ? args[0] : "8090") + "/KGnPmrepWCF";
             ServiceHost host = new ServiceHost(typeof(KGnPmrepWCF));
-            host.AddServiceEndpoint(typeof(IKGnPmrepWCF), new NetTcpBinding(SecurityMode.None), address);
+            ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IKGnPmrepWCF), new NetTcpBinding(SecurityMode.None), address);
+            foreach (OperationDescription operation in endpoint.Contract.Operations)
+            {
+                operation.Behaviors.Remove<DataContractSerializerOperationBehavior>();
+                operation.Behaviors.Add(new ObjectArrayKnown(operation));
+            }
             host.Description.Behaviors.Add(new FaultReply());
             host.Open();
             Console.WriteLine("KGnPmrepWCF listening on " + address);
             Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    // Mono's WCF leaves out [ServiceKnownType] on synchronous operations: give every serializer object[] as a known type.
+    class ObjectArrayKnown : DataContractSerializerOperationBehavior
+    {
+        public ObjectArrayKnown(OperationDescription operation) : base(operation) { }
+
+        public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
+        {
+            return new DataContractSerializer(type, name, ns, knownTypes.Concat(new[] { typeof(object[]) }));
+        }
+
+        public override XmlObjectSerializer CreateSerializer(Type type, XmlDictionaryString name, XmlDictionaryString ns, IList<Type> knownTypes)
+        {
+            return new DataContractSerializer(type, name, ns, knownTypes.Concat(new[] { typeof(object[]) }));
         }
     }
 
