@@ -50,12 +50,11 @@ namespace KGnPmrepWCF
                 }
         }
 
-        // For the AS_* operations: a logged-in session, and SQLite's errors as faults.
+        // Query for a logged-in session; SQLite's errors reach the client as faults through FaultReply.
         object[] Provider(string sql, params object[] args)
         {
             CheckLogin();
-            try { return Query(sql, args); }
-            catch (SqliteException e) { throw new FaultException(e.Message); }
+            return Query(sql, args);
         }
 
         void CheckLogin()
@@ -220,7 +219,7 @@ namespace KGnPmrepWCF
         }
     }
 
-    // Mono replies to a FaultException with neither its reason nor the RelatesTo that the client waits for: send both.
+    // Mono's fault for an operation's exception carries neither its message nor the RelatesTo that the client waits for: send both.
     class FaultReply : IServiceBehavior, IErrorHandler
     {
         public void AddBindingParameters(ServiceDescription description, ServiceHostBase host, Collection<ServiceEndpoint> endpoints, BindingParameterCollection parameters) { }
