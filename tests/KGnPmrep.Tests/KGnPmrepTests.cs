@@ -32,8 +32,17 @@ namespace KGnPmrepBD.Tests
         }
 
         [Fact]
-        public void ProgramLogin_LogsInTheUser_RefusesAnEmptyOne_AndNothingRunsBeforeIt()
+        public void ProgramLogin_LogsInTheUser_RefusesAnEmptyOne_NothingRunsBeforeIt_AndAnUnreachableServerFailsIt()
         {
+            standIn.Stop();
+            int unreachable;
+            string unreachableError;
+            using (KGnPmrep down = Connect())
+                unreachable = down.ProgramLogin(new object[] { "ana" }, out _, out unreachableError);
+            standIn.Start();
+            Assert.Equal(1, unreachable);
+            Assert.Contains(standIn.Address, unreachableError);
+
             using KGnPmrep server = Connect();
             COMException before = Assert.Throws<COMException>(() => server.BuscarFechaServidor());
             Assert.Equal("La sesión no ha ingresado: llame a ProgramLogin", before.Message);

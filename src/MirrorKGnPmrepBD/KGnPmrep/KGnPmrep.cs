@@ -278,14 +278,14 @@ namespace KGnPmrepBD
             {
                 p_data_out = 0;
                 p_txtError = e1.Message;
-                return 0;
+                return 1;
             }
 
             catch (TimeoutException e2)
             {
                 p_data_out = 0;
                 p_txtError = e2.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
