@@ -9,7 +9,7 @@ namespace KGnPmrepBD
    ]
     public interface IKGnPmrep
     {
-        void Set_Appserver(string valueA, string valueB);        
+        void Set_Appserver(string server, string service);        
         int ProgramLogin(
            object p_data_in,
            out object p_data_out,

@@ -17,7 +17,7 @@ namespace KGnPmrepBD
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -27,13 +27,13 @@ namespace KGnPmrepBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA, g_valueB;
-        public void Set_Appserver(string valueA, string valueB)
+        string g_server, g_service;
+        public void Set_Appserver(string server, string service)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = server;
+            g_service = service;
             KactusDiscovery.ServiceWrapper<IKGnPmrepWCF> ChannelFactory =
-                new KactusDiscovery.ServiceWrapper<IKGnPmrepWCF>(valueA, valueB);
+                new KactusDiscovery.ServiceWrapper<IKGnPmrepWCF>(server, service);
             com = ChannelFactory.Channel;
 
         }
