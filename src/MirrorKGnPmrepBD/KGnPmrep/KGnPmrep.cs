@@ -32,9 +32,7 @@ namespace KGnPmrepBD
         {
             g_server = server;
             g_service = service;
-            KactusDiscovery.ServiceWrapper<IKGnPmrepWCF> ChannelFactory =
-                new KactusDiscovery.ServiceWrapper<IKGnPmrepWCF>(server, service);
-            com = ChannelFactory.Channel;
+            com = new KactusDiscovery.ServiceWrapper<IKGnPmrepWCF>(server, service).Channel;
 
         }
 
